@@ -1,0 +1,16 @@
+using System;
+
+namespace Telerik.Rss
+{
+    /// <summary>
+    /// How much of a page goes into a feed item.
+    /// </summary>
+    [Serializable]
+    public enum PageSyndicationType
+    {
+        Full,
+        TitleAndUrl,
+        TitleAndDescription,
+        TitleOnly
+    }
+}

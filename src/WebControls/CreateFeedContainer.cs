@@ -1,0 +1,137 @@
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Security.Permissions;
+using Telerik.Cms.Web;
+using Telerik.Cms.Web.UI;
+using Telerik.Framework.Web.UI;
+using Telerik.Framework.Web.UI.ControlSelectors;
+using Telerik.Rss.Resources;
+using Telerik.Rss.Configuration;
+using Telerik.Localization;
+
+namespace Telerik.Rss.WebControls
+{
+    /// <summary>
+    /// Template container for the create-feed form. Each property finds its control by ID on first
+    /// access and caches it, so the template must use these IDs.
+    /// </summary>
+    public class CreateFeedContainer : GenericContainer<ControlPanel>
+    {
+        public CreateFeedContainer(ControlPanel owner) : base(owner)
+        {
+        }
+
+        private IButtonControl selectPostUrl;
+        private IEditableTextControl channelUrl;
+        private IButtonControl backBtn;
+        private IButtonControl cancelBtn;
+        private IButtonControl createBtn;
+        private IEditableTextControl feedName;
+        private IEditableTextControl feedDescription;
+        private IEditableTextControl feedUrl;
+        private ChannelsServices services;
+        private CacheSettingsControl cacheSettings;
+
+        public IButtonControl BackButton
+        {
+            get
+            {
+                if (this.backBtn == null)
+                    this.backBtn = (IButtonControl)FindControl(typeof(IButtonControl), "showAllFeeds", true);
+                return this.backBtn;
+            }
+        }
+
+        public IButtonControl CancelButton
+        {
+            get
+            {
+                if (this.cancelBtn == null)
+                    this.cancelBtn = (IButtonControl)FindControl(typeof(IButtonControl), "cancelBtn", true);
+                return this.cancelBtn;
+            }
+        }
+
+        public IButtonControl CreateButton
+        {
+            get
+            {
+                if (this.createBtn == null)
+                    this.createBtn = (IButtonControl)FindControl(typeof(IButtonControl), "createBtn", true);
+                return this.createBtn;
+            }
+        }
+
+        public IEditableTextControl FeedName
+        {
+            get
+            {
+                if (this.feedName == null)
+                    this.feedName = (IEditableTextControl)FindControl(typeof(IEditableTextControl), "feedName", true);
+                return this.feedName;
+            }
+        }
+
+        public IEditableTextControl FeedDescription
+        {
+            get
+            {
+                if (this.feedDescription == null)
+                    this.feedDescription = (IEditableTextControl)FindControl(typeof(IEditableTextControl), "feedDescription", true);
+                return this.feedDescription;
+            }
+        }
+
+        public IEditableTextControl FeedUrl
+        {
+            get
+            {
+                if (this.feedUrl == null)
+                    this.feedUrl = (IEditableTextControl)FindControl(typeof(IEditableTextControl), "feedUrl", true);
+                return this.feedUrl;
+            }
+        }
+
+        public ChannelsServices ChannelServices
+        {
+            get
+            {
+                if (this.services == null)
+                    this.services = this.FindRequiredControl<ChannelsServices>("channelsServices");
+                return this.services;
+            }
+        }
+
+        public IEditableTextControl ChannelUrl
+        {
+            get
+            {
+                if (channelUrl == null)
+                    channelUrl = (IEditableTextControl)FindControl(typeof(IEditableTextControl), "channelUrl", true);
+                return channelUrl;
+            }
+        }
+
+        public IButtonControl SelectPostUrl
+        {
+            get
+            {
+                // A null result is not cached, so each access repeats the search until the control
+                // is found.
+                if (selectPostUrl == null)
+                    selectPostUrl = (IButtonControl)FindControl(typeof(IButtonControl), "selectPostUrl", true);
+                return selectPostUrl;
+            }
+        }
+
+        public CacheSettingsControl CacheSettings
+        {
+            get
+            {
+                if (cacheSettings == null)
+                    cacheSettings = (CacheSettingsControl)FindControl(typeof(CacheSettingsControl), "cacheSettings", false);
+                return cacheSettings;
+            }
+        }
+    }
+}
