@@ -172,8 +172,9 @@ namespace Telerik.Rss
         [Obsolete]
 		public static bool RegisterFeed(string url, RssFeedSettings feedSettings)
 		{
-			// The last registration wins. GetFeedSettings lower-cases its argument, so only URLs
-			// registered in lower case can be found.
+			// The last registration wins. URLs are keyed in lower case, as GetFeedSettings looks
+			// them up.
+			url = url.ToLower();
 			if (rssFeeds.ContainsKey(url)) rssFeeds.Remove(url);
 			rssFeeds.Add(url, feedSettings);
 			return true;

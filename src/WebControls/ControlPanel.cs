@@ -5,15 +5,12 @@ using System.Web.UI.WebControls;
 using System.Xml.Schema;
 using System.IO;
 using System.Collections;
-using Telerik.Xml;
 using Telerik.Cms.Web.UI;
 using Telerik.Framework.Rss;
 using Telerik.Utilities;
 using Telerik.Utilities.Reflection;
 using System.ComponentModel;
 using Telerik.Caching;
-using Telerik.Caching.Configuration;
-using Telerik.Caching.Configuration.Sections;
 using System.Web;
 
 

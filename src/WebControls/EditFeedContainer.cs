@@ -4,10 +4,8 @@ using System.Security.Permissions;
 using Telerik.Cms.Web;
 using Telerik.Cms.Web.UI;
 using Telerik.Framework.Web.UI;
-using Telerik.Framework.Web.UI.ControlSelectors;
 using Telerik.Rss.Resources;
 using Telerik.Rss.Configuration;
-using Telerik.Localization;
 
 namespace Telerik.Rss.WebControls
 {

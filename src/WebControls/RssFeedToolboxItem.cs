@@ -2,7 +2,6 @@ using System.ComponentModel.Design;
 using System.Web.UI;
 using Telerik.Rss.Resources;
 using Telerik.Web;
-using Telerik.Localization;
 
 namespace Telerik.Rss.WebControls
 {

@@ -1,0 +1,3 @@
+using System.Web.UI;
+
+[assembly: WebResource("Telerik.Rss.Resources.Rss.js", "text/javascript")]
