@@ -19,13 +19,19 @@ namespace Telerik.Rss.Tests
             return channel;
         }
 
-        private static IRssFeed Reload(Guid id)
+        private static XmlRssDataProvider Reload(string application)
         {
             NameValueCollection config = new NameValueCollection();
             config["fileName"] = "~/App_Data/Rss.xml";
+            config["applicationName"] = application;
             XmlRssDataProvider provider = new XmlRssDataProvider();
             provider.Initialize("Reloaded", config);
-            return provider.GetFeed(id);
+            return provider;
+        }
+
+        private static IRssFeed Reload(Guid id)
+        {
+            return Reload("/site").GetFeed(id);
         }
 
         [Fact]
@@ -84,10 +90,10 @@ namespace Telerik.Rss.Tests
         public void VariablesArePerApplicationUnlessGlobal()
         {
             RssDataProvider site = RssDataManager.Providers["Xml"];
-            RssDataProvider other = RssDataManager.Providers["Other"];
             site.SetVariable("theme", "dark");
             site.SetVariable("owner", "admin", true);
-            Assert.Equal("dark", site.GetVariable("theme"));
+            Assert.Equal("dark", Reload("/site").GetVariable("theme"));
+            XmlRssDataProvider other = Reload("/other");
             Assert.Null(other.GetVariable("theme"));
             Assert.Equal("admin", other.GetVariable("owner", true));
         }
