@@ -128,7 +128,8 @@ namespace Telerik.Rss
         private static void WriteText(XmlWriter xml, string title, Uri link, string description)
         {
             xml.WriteElementString("title", title);
-            xml.WriteElementString("link", Convert.ToString(link));
+            if (link != null)
+                xml.WriteElementString("link", link.ToString());
             xml.WriteElementString("description", description);
         }
     }
