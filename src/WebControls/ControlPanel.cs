@@ -11,6 +11,7 @@ using Telerik.Utilities;
 using Telerik.Utilities.Reflection;
 using System.ComponentModel;
 using Telerik.Caching;
+using Telerik.Framework.Web.UI;
 using System.Web;
 
 
@@ -455,7 +456,7 @@ namespace Telerik.Rss.WebControls
 			object value = null;
 			string propertyName = (string) e.CommandArgument;
 			PropertyDescriptor property = Properties.Find(propertyName, false);
-			value = property.Converter.ConvertToInvariantString(this);
+			value = property.Converter.ConvertToInvariantString(property.GetValue(this));
 
 			// The current ChannelUrl is sent to the dialog as its invariant string. The dialog
 			// writes a new value back through editorDialog_PropertyChanged.
@@ -715,6 +716,10 @@ namespace Telerik.Rss.WebControls
 							}
 						}
 					}
+					if(moduleName != null)
+					{
+						break;
+					}
 				}
 
 				ITextControl name = (ITextControl)e.Item.FindControl("moduleName");
@@ -906,10 +911,66 @@ namespace Telerik.Rss.WebControls
 	/// </summary>
 	public class ViewFeedsDefaultTemplate : ITemplate
 	{
-
 		public void InstantiateIn(Control container)
 		{
-			throw new Exception("The method or operation is not implemented.");
+			container.Controls.Add(NewFeedDefaultTemplate.CreateButton("addFeed", Resources.Messages.AddFeed));
+			Repeater feeds = new Repeater();
+			feeds.ID = "feedsInfo";
+			feeds.ItemTemplate = new FeedItemTemplate();
+			container.Controls.Add(feeds);
+			PlaceHolder empty = new PlaceHolder();
+			empty.ID = "emptyWindow";
+			empty.Controls.Add(new LiteralControl("<p>" + HttpUtility.HtmlEncode(Resources.Messages.NoFeeds) + "</p>"));
+			empty.Controls.Add(NewFeedDefaultTemplate.CreateButton("createNewEmpty", Resources.Messages.CreateNewEmpty));
+			container.Controls.Add(empty);
+		}
+
+		/// <summary>
+		/// A feed: its name and URL, edit and delete buttons and its channels.
+		/// </summary>
+		private class FeedItemTemplate : ITemplate
+		{
+			public void InstantiateIn(Control container)
+			{
+				Literal name = new Literal();
+				name.DataBinding += new EventHandler(Name_DataBinding);
+				container.Controls.Add(name);
+				container.Controls.Add(NewFeedDefaultTemplate.CreateButton("editFeed", Resources.Messages.Edit));
+				Button delete = NewFeedDefaultTemplate.CreateButton("deleteFeed", Resources.Messages.Delete);
+				delete.OnClientClick = "return rssConfirmDelete('" + HttpUtility.JavaScriptStringEncode(Resources.Messages.DeleteConfirm) + "');";
+				container.Controls.Add(delete);
+				Repeater channels = new Repeater();
+				channels.ID = "clientsRepeater";
+				channels.ItemTemplate = new ChannelItemTemplate();
+				container.Controls.Add(channels);
+				container.Controls.Add(new LiteralControl("</div>"));
+			}
+
+			private void Name_DataBinding(object sender, EventArgs e)
+			{
+				Literal name = (Literal)sender;
+				IRssFeed feed = (IRssFeed)((RepeaterItem)name.NamingContainer).DataItem;
+				name.Text = "<div class=\"feed\"><h3>" + HttpUtility.HtmlEncode(feed.Name) + "</h3><p>" + HttpUtility.HtmlEncode(feed.Url) + "</p>";
+			}
+		}
+
+		/// <summary>
+		/// A channel: its module name and the view of its settings.
+		/// </summary>
+		private class ChannelItemTemplate : ITemplate
+		{
+			public void InstantiateIn(Control container)
+			{
+				container.Controls.Add(new LiteralControl("<p class=\"channel\">"));
+				Label moduleName = new Label();
+				moduleName.ID = "moduleName";
+				container.Controls.Add(moduleName);
+				container.Controls.Add(new LiteralControl(": "));
+				PlaceHolder settings = new PlaceHolder();
+				settings.ID = "settingsControl";
+				container.Controls.Add(settings);
+				container.Controls.Add(new LiteralControl("</p>"));
+			}
 		}
 	}
 	
@@ -920,9 +981,48 @@ namespace Telerik.Rss.WebControls
 	{
 		public void InstantiateIn(Control container)
 		{
-			throw new Exception("The method or operation is not implemented.");
+			InstantiateIn(container, Resources.Messages.CreateFeed);
 		}
 
+		/// <summary>
+		/// The layout both feed forms share; actionText is the text of the create or save button.
+		/// </summary>
+		internal static void InstantiateIn(Control container, string actionText)
+		{
+			container.Controls.Add(CreateButton("showAllFeeds", Resources.Messages.BackToFeeds));
+			AddTextBox(container, "feedName", Resources.Messages.Name);
+			AddTextBox(container, "feedDescription", Resources.Messages.Description);
+			AddTextBox(container, "feedUrl", Resources.Messages.Url);
+			AddTextBox(container, "channelUrl", Resources.Messages.ChannelUrl);
+			container.Controls.Add(CreateButton("selectPostUrl", Resources.Messages.SelectUrl));
+			ChannelsServices channels = new ChannelsServices();
+			channels.ID = "channelsServices";
+			container.Controls.Add(channels);
+			CacheSettingsControl cacheSettings = new CacheSettingsControl();
+			cacheSettings.ID = "cacheSettings";
+			container.Controls.Add(cacheSettings);
+			container.Controls.Add(new LiteralControl("<p>"));
+			container.Controls.Add(CreateButton("createBtn", actionText));
+			container.Controls.Add(CreateButton("cancelBtn", Resources.Messages.Cancel));
+			container.Controls.Add(new LiteralControl("</p>"));
+		}
+
+		private static void AddTextBox(Control container, string id, string label)
+		{
+			container.Controls.Add(new LiteralControl("<p><label>" + HttpUtility.HtmlEncode(label) + " "));
+			TextBox textBox = new TextBox();
+			textBox.ID = id;
+			container.Controls.Add(textBox);
+			container.Controls.Add(new LiteralControl("</label></p>"));
+		}
+
+		internal static Button CreateButton(string id, string text)
+		{
+			Button button = new Button();
+			button.ID = id;
+			button.Text = text;
+			return button;
+		}
 	}
 	
 	/// <summary>
@@ -932,7 +1032,7 @@ namespace Telerik.Rss.WebControls
 	{
 		public void InstantiateIn(Control container)
 		{
-			throw new Exception("The method or operation is not implemented.");
+			NewFeedDefaultTemplate.InstantiateIn(container, Resources.Messages.Save);
 		}
 	}
 	#endregion

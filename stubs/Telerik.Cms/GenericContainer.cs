@@ -147,7 +147,7 @@ namespace Telerik.Cms.Web.UI
     /// <summary>
     /// The host's URL editor: a text box and an OK button.
     /// </summary>
-    public class UrlEditorWrapper : WebUITypeEditor<string>
+    public class UrlEditorWrapper : WebUITypeEditor<string>, INamingContainer
     {
         private TextBox url = new TextBox();
 

@@ -120,6 +120,33 @@ namespace Telerik.Rss.Tests
             return Send(page, body.ToString());
         }
 
+        /// <summary>
+        /// The name of the first input after the text "after" whose tag contains text.
+        /// </summary>
+        public string Field(string text, string after)
+        {
+            foreach (Match input in Regex.Matches(Html.Substring(Html.IndexOf(after)), "<input[^>]*>"))
+            {
+                if (input.Value.Contains(text))
+                    return Attribute(input.Value, "name");
+            }
+            return null;
+        }
+
+        public string Field(string text)
+        {
+            return Field(text, "<form");
+        }
+
+        /// <summary>
+        /// The value of the input of that name.
+        /// </summary>
+        public string Value(string name)
+        {
+            Match input = Regex.Match(Html, "<input[^>]*name=\"" + Regex.Escape(name) + "\"[^>]*>");
+            return WebUtility.HtmlDecode(Attribute(input.Value, "value"));
+        }
+
         private static string Attribute(string tag, string name)
         {
             Match match = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"");
