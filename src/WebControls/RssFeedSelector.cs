@@ -68,6 +68,14 @@ namespace Telerik.Rss.WebControls
                 BoundField title = new BoundField();
                 title.HeaderText = Resources.Messages.Items;
                 grid.Columns.Add(title);
+                BoundField description = new BoundField();
+                description.HeaderText = Resources.Messages.Description;
+                grid.Columns.Add(description);
+
+                Button cancel = new Button();
+                cancel.ID = "cancelButton";
+                cancel.Text = Resources.Messages.Cancel;
+                container.Controls.Add(cancel);
             }
         }
 

@@ -108,7 +108,7 @@ namespace Telerik.Cms.Web.UI
     /// <summary>
     /// A control that edits one value and hands the new one back through ValueChanged.
     /// </summary>
-    public abstract class WebUITypeEditor<T> : WebControl
+    public abstract class WebUITypeEditor<T> : WebControl, INamingContainer
     {
         public abstract T Value { get; set; }
 
@@ -147,7 +147,7 @@ namespace Telerik.Cms.Web.UI
     /// <summary>
     /// The host's URL editor: a text box and an OK button.
     /// </summary>
-    public class UrlEditorWrapper : WebUITypeEditor<string>, INamingContainer
+    public class UrlEditorWrapper : WebUITypeEditor<string>
     {
         private TextBox url = new TextBox();
 

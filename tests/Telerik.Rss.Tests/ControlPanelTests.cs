@@ -17,7 +17,7 @@ namespace Telerik.Rss.Tests
         /// <summary>
         /// Opens the create form and adds the module's channel and the configured one.
         /// </summary>
-        private Browser OpenCreateForm()
+        private static Browser OpenCreateForm(SiteFixture site)
         {
             Browser browser = new Browser(site);
             browser.Get("Admin.aspx");
@@ -27,9 +27,12 @@ namespace Telerik.Rss.Tests
             return browser;
         }
 
-        private Browser Create(string name, string url)
+        /// <summary>
+        /// Creates a feed with both channels and caching on through the panel.
+        /// </summary>
+        internal static Browser Create(SiteFixture site, string name, string url)
         {
-            Browser browser = OpenCreateForm();
+            Browser browser = OpenCreateForm(site);
             browser.Post(browser.Field("$createBtn\""), browser.Field("$feedName\""), name, browser.Field("$feedDescription\""), name + " text",
                 browser.Field("$feedUrl\""), url, browser.Field("$channelUrl\""), "~/Default.aspx", browser.Field("$requireCaching\""), "on");
             return browser;
@@ -43,7 +46,7 @@ namespace Telerik.Rss.Tests
         [Fact]
         public void CreatesAFeedServedFromBothChannels()
         {
-            Browser browser = Create("Created feed", "~/created.rss");
+            Browser browser = Create(site, "Created feed", "~/created.rss");
             Assert.Contains(Messages.FeedAddedSuccessfully, browser.Html);
             Assert.Contains("Created feed", browser.Html);
             string feed = browser.Get("created.rss");
@@ -56,7 +59,7 @@ namespace Telerik.Rss.Tests
         [Fact]
         public void RefusesATakenUrlOrAFeedWithoutChannels()
         {
-            Browser browser = Create("Taken feed", "~/news.rss");
+            Browser browser = Create(site, "Taken feed", "~/news.rss");
             Assert.Contains(Encode(Messages.UrlTaken), browser.Html);
             browser.Post(browser.Field("$cancelBtn\""));
             Assert.DoesNotContain("Taken feed", browser.Html);
@@ -70,7 +73,7 @@ namespace Telerik.Rss.Tests
         [Fact]
         public void ListsStoredFeedsWithTheirChannels()
         {
-            Create("Listed feed", "~/listed.rss");
+            Create(site, "Listed feed", "~/listed.rss");
             Browser browser = new Browser(site);
             string list = browser.Get("Admin.aspx");
             list = list.Substring(list.IndexOf("Listed feed"));
@@ -83,7 +86,7 @@ namespace Telerik.Rss.Tests
         [Fact]
         public void UrlEditorWritesTheChannelUrl()
         {
-            Browser browser = OpenCreateForm();
+            Browser browser = OpenCreateForm(site);
             browser.Post(browser.Field("$selectPostUrl\""), browser.Field("$channelUrl\""), "~/old.aspx");
             Assert.Equal("~/old.aspx", browser.Value(browser.Field("$editor$url\"")));
             browser.Post(browser.Field("$editor$ok\""), browser.Field("$editor$url\""), "~/picked.aspx");
@@ -94,7 +97,7 @@ namespace Telerik.Rss.Tests
         [Fact]
         public void EditsAFeedAndServesItAtOnce()
         {
-            Browser browser = Create("Edited feed", "~/before-edit.rss");
+            Browser browser = Create(site, "Edited feed", "~/before-edit.rss");
             Assert.Contains("Maintenance on Sunday", browser.Get("before-edit.rss"));
             browser.Get("Admin.aspx");
             browser.Post(browser.Field("$editFeed\"", "Edited feed"));
@@ -115,7 +118,7 @@ namespace Telerik.Rss.Tests
         [Fact]
         public void DeletesAFeed()
         {
-            Browser browser = Create("Deleted feed", "~/deleted.rss");
+            Browser browser = Create(site, "Deleted feed", "~/deleted.rss");
             browser.Post(browser.Field("$deleteFeed\"", "Deleted feed"));
             Assert.Contains(Messages.FeedDeletedSuccessfully, browser.Html);
             Assert.DoesNotContain("Deleted feed", browser.Html);
@@ -126,7 +129,7 @@ namespace Telerik.Rss.Tests
         [Fact]
         public void KeepsFeedsAcrossARestart()
         {
-            Create("Kept feed", "~/kept.rss");
+            Create(site, "Kept feed", "~/kept.rss");
             site.Restart();
             Browser browser = new Browser(site);
             Assert.Contains("Kept feed", browser.Get("Admin.aspx"));
