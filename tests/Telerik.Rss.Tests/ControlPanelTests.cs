@@ -113,6 +113,11 @@ namespace Telerik.Rss.Tests
             Assert.Equal(2, feed.Split(new string[] { "Welcome to the example site" }, 0).Length - 1);
             browser.Get("before-edit.rss");
             Assert.Equal(HttpStatusCode.NotFound, browser.Status);
+
+            browser.Get("Admin.aspx");
+            browser.Post(browser.Field("$editFeed\"", "Renamed feed"));
+            browser.Post(browser.Field("$createBtn\""), browser.Field("$feedName\""), "Renamed again");
+            Assert.Contains("<title>Renamed again</title>", browser.Get("after-edit.rss"));
         }
 
         [Fact]
