@@ -266,10 +266,7 @@ namespace Telerik.Rss.WebControls
 				PlaceHolder settings = new PlaceHolder();
 				settings.ID = "settingsHolder";
 				container.Controls.Add(settings);
-				Button remove = new Button();
-				remove.ID = "remove";
-				remove.Text = Resources.Messages.Remove;
-				container.Controls.Add(remove);
+				container.Controls.Add(NewFeedDefaultTemplate.CreateButton("remove", Resources.Messages.Remove));
 				container.Controls.Add(new LiteralControl("</div>"));
 			}
 		}
