@@ -48,6 +48,9 @@ namespace Telerik.Rss.Tests
                 Thread.Sleep(250);
             Assert.Contains("<title>Added later</title>", browser.Html);
             File.Delete(Path.Combine(site.Root, "App_Data/News/later.txt"));
+            for (int i = 0; i < 20 && browser.Get("news.rss").Contains("Added later"); i++)
+                Thread.Sleep(250);
+            Assert.DoesNotContain("Added later", browser.Html);
         }
     }
 }
