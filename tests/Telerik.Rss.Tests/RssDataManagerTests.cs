@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Telerik.Rss.Tests
 {
+    [Collection("storage")]
     public class RssDataManagerTests
     {
         private static IRssChannel Channel(RssDataManager manager, string name, string folder)

@@ -38,6 +38,7 @@ namespace Telerik.Rss.Tests
         }
     }
 
+    [Collection("storage")]
     public class RssFeedInfoTests
     {
         private class FeedElement : RssFeedElement
