@@ -243,9 +243,10 @@ namespace Telerik.Rss.WebControls
 					break;
 				case DisplayMode.EditFeed:
 					CreateEditFeedControls();
-					// GetFeed must return a feed here. If the selected id no longer exists,
-					// reading Name fails.
-					tlt = Resources.Messages.ModuleName + " > " + manager.GetFeed(this.selectedFeed).Name;
+					// A feed deleted meanwhile leaves the form empty and the title without a name.
+					IRssFeed editedFeed = manager.GetFeed(this.selectedFeed);
+					tlt = Resources.Messages.ModuleName;
+					if(editedFeed != null) tlt += " > " + editedFeed.Name;
 					break;
 			}
 		}
@@ -547,6 +548,12 @@ namespace Telerik.Rss.WebControls
 		private void SaveFeed()
 		{
 			IRssFeed feed = manager.GetFeed(selectedFeed);
+			// A feed deleted meanwhile is not saved, and the form stays up.
+			if(feed == null)
+			{
+				noError = false;
+				return;
+			}
 			// The taken-address check runs only when the address changed, so a feed can keep its
 			// own address. Keys in the service are resolved, lower-cased addresses.
 			if(feed.Url != this.editFeedCnt.FeedUrl.Text && 

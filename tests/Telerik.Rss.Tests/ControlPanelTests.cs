@@ -124,11 +124,20 @@ namespace Telerik.Rss.Tests
         public void DeletesAFeed()
         {
             Browser browser = Create(site, "Deleted feed", "~/deleted.rss");
+            Browser editor = new Browser(site);
+            editor.Get("Admin.aspx");
+            editor.Post(editor.Field("$editFeed\"", "Deleted feed"));
             browser.Post(browser.Field("$deleteFeed\"", "Deleted feed"));
             Assert.Contains(Messages.FeedDeletedSuccessfully, browser.Html);
             Assert.DoesNotContain("Deleted feed", browser.Html);
             browser.Get("deleted.rss");
             Assert.Equal(HttpStatusCode.NotFound, browser.Status);
+
+            editor.Post(editor.Field("$createBtn\""), editor.Field("$feedName\""), "Deleted feed");
+            Assert.Equal(HttpStatusCode.OK, editor.Status);
+            Assert.DoesNotContain(Messages.FeedSavedSuccessfully, editor.Html);
+            editor.Get("deleted.rss");
+            Assert.Equal(HttpStatusCode.NotFound, editor.Status);
         }
 
         [Fact]
